@@ -9,7 +9,8 @@ using UnityEngine.UI;
 public enum BranaType
 {
 	Model3D,
-	Face2D
+	Face2D,
+	Both
 }
 
 public enum CaptureMode
