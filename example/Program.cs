@@ -28,6 +28,7 @@ public static class Program {
 		manager.trackerObject.AddComponent<MbTrackingCallback>();
 		manager.captureScreen = new GameObject("CaptureScreen");
 		manager.capturePreview = Add<Image>("Preview");
+		manager.capturePreview.transform.parent = manager.captureScreen.transform;
 		manager.GUICanvas = new GameObject("Canvas");
 		manager.videoSlider = Add<Slider>("Slider");
 		manager.recordingOverlay = new GameObject("RecordingOverlay");

@@ -35,7 +35,6 @@ public static class Engine {
 	}
 
 	public static void Frame() {
-		Time.frameCount++;
 		Time.time += Time.deltaTime;
 		foreach (var c in Object.FindObjectsOfType<Component>().Where(c => !c.awoken)) {
 			c.awoken = true;
@@ -289,7 +288,6 @@ public static class Application {
 
 public static class Time {
 	public static float time, deltaTime = 1f / 30f;
-	public static int frameCount;
 }
 
 public static class Mathf {

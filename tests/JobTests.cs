@@ -83,8 +83,10 @@ public class JobTests {
 	public void ChangeSurfaceFromTheThirdStartThatNeverTracked() {
 		Act("Chair.SelectBrana", "surface off", "StartTracking", "StartTracking");
 		Assert.Equal(0, Count("Try another surface"));
-		Act("StartTracking", "surface on", "StartTracking", "surface off", "StartTracking", "StartTracking");
-		Assert.Equal((1, false), (Count("Try another surface"), manager.mapFound));
+		Act("StartTracking", "wait 3");
+		Assert.Equal(1, Count("Try another surface"));
+		Act("surface on", "StartTracking", "wait 3", "surface off", "StartTracking", "StartTracking");
+		Assert.Equal((2, false), (Count("Try another surface"), manager.mapFound));
 	}
 
 	[Fact]
