@@ -10,8 +10,10 @@ public static class Mixpanel {
 
 	public static void SendEvent(string eventName, Dictionary<string, object> properties = null) {
 		var all = new Dictionary<string, object>(SuperProperties) { ["token"] = Token };
-		foreach (var p in properties ?? SuperProperties) {
-			all[p.Key] = p.Value;
+		if (properties != null) {
+			foreach (var p in properties) {
+				all[p.Key] = p.Value;
+			}
 		}
 		Console.WriteLine("Mixpanel " + JsonMapper.ToJson(new Dictionary<string, object> { ["event"] = eventName, ["properties"] = all }));
 	}

@@ -93,6 +93,7 @@ class Routine {
 		}
 		if (!more) {
 			Engine.routines.Remove(this);
+			return;
 		}
 		endOfFrame = body.Current is WaitForEndOfFrame;
 		at = Time.time + (body.Current is WaitForSeconds w ? w.seconds : 0f);
