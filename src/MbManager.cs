@@ -314,6 +314,12 @@ public class MbManager : MbBehaviour
 		// are read.
 		yield return new WaitForEndOfFrame();
 		yield return new WaitForEndOfFrame();
+		// The previous shot's texture and sprite are released before the new ones replace them.
+		if (capturePreview.sprite != null)
+		{
+			Destroy(capturePreview.sprite.texture);
+			Destroy(capturePreview.sprite);
+		}
 		// The square side is 90% of the width or 90% of 60% of the height, whichever is smaller.
 		// At 1080x1920 that is min(972, 1036.8) = 972, read from x = 54, y = 585, with the origin
 		// at bottom left.
@@ -354,7 +360,6 @@ public class MbManager : MbBehaviour
 	public void CaptureVideo()
 	{
 		// The UI is hidden for the whole recording. StopRecording and PlayRecording restore it.
-		GUICanvas.SetActive(false);
 		recordTimer = 0f;
 		if (Everyplay.IsRecordingSupported() && !isRecording)
 		{

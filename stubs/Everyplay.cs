@@ -2,9 +2,9 @@
 using System;
 
 public static class Everyplay {
-	public static bool recording, paused;
+	public static bool recording, paused, supported = true;
 
-	public static bool IsRecordingSupported() => true;
+	public static bool IsRecordingSupported() => supported;
 	public static bool IsPaused() => paused;
 
 	public static void StartRecording() => Set(true, false, "started");

@@ -55,8 +55,7 @@ public static class Engine {
 		foreach (var o in destroyed.Distinct()) {
 			if (o is Component c) {
 				c.gameObject.components.Remove(c);
-			} else {
-				var g = (GameObject)o;
+			} else if (o is GameObject g) {
 				Console.WriteLine("Destroyed " + g.name);
 				g.transform.parent = null;
 				scene.RemoveAll(s => s.transform.IsChildOf(g.transform));

@@ -22,6 +22,7 @@ public class JobTests {
 		Mixpanel.SuperProperties.Clear();
 		LanguageManager.Instance = new LanguageManager();
 		Everyplay.recording = Everyplay.paused = false;
+		Everyplay.supported = true;
 		MetaioSDKUnity.surface = true;
 		MbBranaContainer.currentSelectionFrame = null;
 		manager = Program.Build();
@@ -146,7 +147,11 @@ public class JobTests {
 
 	[Fact]
 	public void VideoRecordsWhileTouchedBelowTheTopAndPlaysBack() {
+		Everyplay.supported = false;
 		Act("Chair.SelectBrana", "StartTracking", "ToggleCaptureMode", "StartCapture");
+		Assert.True(manager.GUICanvas.activeInHierarchy);
+		Everyplay.supported = true;
+		Act("StartCapture");
 		Assert.Equal((true, true, false), (manager.isRecording, Everyplay.paused, manager.GUICanvas.activeInHierarchy));
 		Input.touches = new[] { new Touch { position = new Vector2(540f, 1800f) } };
 		Act("wait 1", "touch", "wait 2.25");
