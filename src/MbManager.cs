@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using System.IO;
+using System.Collections.Generic;
 using metaio;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,8 +21,6 @@ public enum CaptureMode
 
 public class MbManager : MbBehaviour
 {
-	// Fields
-
 	public MbBranaContainer selectedBrana;
 
 	public MbBranaContainer lastSelectedBrana;
@@ -87,8 +85,6 @@ public class MbManager : MbBehaviour
 
 	private int imageId;
 
-	// Methods
-
 	private void Awake()
 	{
 		manager = this;
@@ -131,7 +127,7 @@ public class MbManager : MbBehaviour
 	{
 		Mixpanel.Token = "YOUR_MIXPANEL_TOKEN";
 		Mixpanel.SuperProperties.Add("platform", Application.platform.ToString());
-		Mixpanel.SuperProperties.Add("resolution", string.Concat(Screen.width, "x", Screen.height));
+		Mixpanel.SuperProperties.Add("resolution", Screen.width + "x" + Screen.height);
 	}
 
 	public void SendToMixpanel(string eventName, string name1 = "", object val1 = null, string name2 = "", object val2 = null, string name3 = "", object val3 = null)
@@ -139,7 +135,7 @@ public class MbManager : MbBehaviour
 		// Properties are only sent when name1 is set. name2 and name3 are ignored otherwise.
 		if (name1 != string.Empty)
 		{
-			var dictionary = new System.Collections.Generic.Dictionary<string, object>();
+			var dictionary = new Dictionary<string, object>();
 			if (name1 != string.Empty)
 			{
 				dictionary.Add(name1, val1);
