@@ -504,35 +504,21 @@ public class MbManager : MbBehaviour
 
 	public bool SetAutoFocus(bool on)
 	{
-		var androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		var androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity");
-		var sdkAndroidClass = new AndroidJavaClass("com.metaio.sdk.jni.IMetaioSDKAndroid");
-		var androidJavaObject2 = sdkAndroidClass.CallStatic<AndroidJavaObject>("getCamera", new object[]
-		{
-			androidJavaObject
-		});
+		var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
+		var camera = new AndroidJavaClass("com.metaio.sdk.jni.IMetaioSDKAndroid").CallStatic<AndroidJavaObject>("getCamera", activity);
 		// With no camera available, focus is left unchanged and false is returned.
-		if (androidJavaObject2 != null)
+		if (camera != null)
 		{
-			var androidJavaObject3 = androidJavaObject2.Call<AndroidJavaObject>("getParameters", new object[0]);
+			var parameters = camera.Call<AndroidJavaObject>("getParameters");
 			if (on)
 			{
-				androidJavaObject3.Call("setFocusMode", new object[]
-				{
-					androidJavaObject3.GetStatic<string>("FOCUS_MODE_CONTINUOUS_PICTURE")
-				});
+				parameters.Call("setFocusMode", parameters.GetStatic<string>("FOCUS_MODE_CONTINUOUS_PICTURE"));
 			}
 			else
 			{
-				androidJavaObject3.Call("setFocusMode", new object[]
-				{
-					androidJavaObject3.GetStatic<string>("FOCUS_MODE_FIXED")
-				});
+				parameters.Call("setFocusMode", parameters.GetStatic<string>("FOCUS_MODE_FIXED"));
 			}
-			androidJavaObject2.Call("setParameters", new object[]
-			{
-				androidJavaObject3
-			});
+			camera.Call("setParameters", parameters);
 			return true;
 		}
 		Debug.LogError("metaioSDK.enableAutoFocus: Camera not available");
