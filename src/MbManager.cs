@@ -204,11 +204,10 @@ public class MbManager : MbBehaviour
 		{
 			if (!isFaceCameraActive)
 			{
-				// Phone tilt in degrees, where 57.29578 converts radians to degrees. Held upright
-				// (y = -1, z = 0) it reads 90, so placement is refused. Lying flat it reads 0.
-				// Anything above 60 needs the user to aim lower.
-				var num = Mathf.Atan2(-Input.acceleration.y, Mathf.Abs(Input.acceleration.z)) * 57.29578f;
-				if (num > 60f)
+				// Phone tilt in degrees. Held upright (y = -1, z = 0) it reads 90, so placement is
+				// refused. Lying flat it reads 0. Anything above 60 needs the user to aim lower.
+				var tilt = Mathf.Atan2(-Input.acceleration.y, Mathf.Abs(Input.acceleration.z)) * Mathf.Rad2Deg;
+				if (tilt > 60f)
 				{
 					tooltipToast.ShowToast(languageManager.GetTextValue("AIM_LOWER"), 0f);
 					return;

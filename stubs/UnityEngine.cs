@@ -291,6 +291,8 @@ public static class Time {
 }
 
 public static class Mathf {
+	public const float Rad2Deg = 57.29578f;
+
 	public static float Atan2(float y, float x) => MathF.Atan2(y, x);
 	public static float Abs(float f) => Math.Abs(f);
 	public static float Min(float a, float b) => Math.Min(a, b);
