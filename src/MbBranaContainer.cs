@@ -9,11 +9,6 @@ public class MbBranaContainer : MbBehaviour {
 	Image buttonImage, selectionFrame;
 	public static Image currentSelectionFrame;
 
-	public MbBranaContainer()
-	{
-
-	}
-
 	void Start() {
 
 		// Requires children named "Image" and "Selection"; otherwise this throws.
