@@ -1,6 +1,4 @@
 using SmartLocalization;
-using LitJson;
-using Com.Caltario.Utils;
 using UnityEngine;
 
 
